@@ -1,0 +1,85 @@
+using System;
+using DevExpress.Xpo;
+using DevExpress.Persistent.Base.Security;
+using DevExpress.ExpressApp.Security;
+using DevExpress.ExpressApp.DC;
+using DevExpress.Persistent.BaseImpl;
+using DevExpress.Persistent.Validation;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Model;
+using DevExpress.Persistent.Base;
+using Microsoft.Office.Interop.Excel;
+
+namespace Rallelia.MELVARIA.Cotizador.Module.BusinessObjects
+{   
+    /// <summary>
+    /// Product stored in the Producto table and shown in lookups by Codigo rather than its
+    /// description.
+    /// </summary>
+    [DefaultClassOptions()]
+    [Persistent("Producto")]
+    [NavigationItem("Tablas Maestras")]
+    [ImageName("BO_Product_Group")]
+    [XafDefaultProperty("Codigo")]
+    public class Producto : XPLiteObject
+    {
+        private int fIdProducto;
+        [Key(true)]
+        [VisibleInListView(false)]
+        [VisibleInLookupListView(false)]
+        [VisibleInDashboards(false)]
+        [VisibleInReports(false)]
+        [VisibleInDetailView(false)]
+        public int IdProducto
+        {
+            get { return fIdProducto; }
+            set { SetPropertyValue(nameof(IdProducto), ref fIdProducto, value); }
+        }
+
+
+        private string fCodigo;
+        public string Codigo
+        {
+            get { return fCodigo; }
+            set { SetPropertyValue(nameof(Codigo), ref fCodigo, value); }
+        }
+
+
+        private string fDescripcion;
+        public string Descripcion
+        {
+            get {
+                // The description is always returned in lower case, while the stored value keeps
+                // its original case.
+                if (fDescripcion != null)
+                {
+                    return fDescripcion.ToLower();
+                }
+                else {
+                    // Null stays null instead of failing in ToLower.
+                    return null;
+                }
+            }
+            // Assigning the lower-cased read value back marks the object modified if the stored
+            // text had capitals.
+            set { SetPropertyValue(nameof(Descripcion), ref fDescripcion, value); }
+        }
+
+
+        [Association("DetalleCotizacionReferencesProducto")]
+        public XPCollection<MELVARIA.DetalleCotizacion> Detalles
+        {
+            get { return GetCollection<MELVARIA.DetalleCotizacion>(nameof(Detalles)); }
+        }
+
+        public Producto(Session session)
+            : base(session)
+        {
+        }
+
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+        }
+    }
+}

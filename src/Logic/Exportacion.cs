@@ -1,0 +1,24 @@
+using System;
+using DevExpress.Xpo;
+using DevExpress.ExpressApp;
+
+namespace Rallelia.MELVARIA.Cotizador.Module.Logic
+{
+    public static class Exportacion
+    {
+        /// <summary>
+        /// Picks characters by fixed position, assuming the current culture's ToString gives
+        /// "dd/MM/yyyy ...". Example: "05/03/2024 10:00:00" becomes "05/03/24". Other cultures give
+        /// wrong text.
+        /// </summary>
+        public static string cambiarFormatoFechas(DateTime fecha)
+        {
+            string texto = fecha.ToString();
+
+            char[] caracteres = texto.ToCharArray();
+
+            string resultado = caracteres[0].ToString() + caracteres[1].ToString() + "/" + caracteres[3].ToString() + caracteres[4].ToString() + "/" + caracteres[8].ToString() + caracteres[9].ToString();
+            return resultado;
+        }
+    }
+}
