@@ -8,7 +8,6 @@ using DevExpress.Persistent.Validation;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Model;
 using DevExpress.Persistent.Base;
-using Microsoft.Office.Interop.Excel;
 
 namespace Rallelia.MELVARIA.Cotizador.Module.BusinessObjects
 {   

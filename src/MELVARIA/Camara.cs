@@ -1,11 +1,11 @@
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.DC;
+using DevExpress.ExpressApp.Model;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.BaseImpl;
 using DevExpress.Xpo;
 using Rallelia.MELVARIA.Cotizador.Module.BusinessObjects;
 using Rallelia.MELVARIA.Cotizador.Module.MELVARIA;
-using Microsoft.Office.Interop.Excel;
 using System.ComponentModel;
 
 namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA

@@ -1,6 +1,5 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.DB.DataStore;
 using DevExpress.Xpo.Metadata;
 using System;
 using System.Reflection;

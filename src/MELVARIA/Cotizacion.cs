@@ -11,7 +11,6 @@ using DevExpress.Xpo.DB;
 using System.Windows.Forms;
 using DevExpress.XtraPrintingLinks;
 using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Collections.Generic;
 using Rallelia.MELVARIA.Cotizador.Module.BusinessObjects;

@@ -6,7 +6,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Persistent.Base;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.BaseImpl;
-using Microsoft.Office.Interop.Excel;
 
 namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
 {
