@@ -86,23 +86,17 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
         [DisplayName("Contraseña")]
         protected string StoredPassword
         {
-            // The getter reads the persisted Contrasena, but the setter writes only the
-            // non-persisted storedPassword field.
             get { return Contrasena; }
-            set { storedPassword = value; }
+            set { Contrasena = value; }
         }
 
         public bool ComparePassword(string password)
         {
-            // Checks against storedPassword, which is filled only by SetPassword or the
-            // StoredPassword setter. It is not loaded from Contrasena.
-            return PasswordCryptographer.VerifyHashedPasswordDelegate(storedPassword, password);
+            return PasswordCryptographer.VerifyHashedPasswordDelegate(StoredPassword, password);
         }
         public void SetPassword(string password)
         {
-            // The new hash goes to storedPassword and not to Contrasena, so it is not saved with
-            // the object.
-            storedPassword = PasswordCryptographer.HashPasswordDelegate(password);
+            StoredPassword = PasswordCryptographer.HashPasswordDelegate(password);
             OnChanged("StoredPassword");
         }
         // ISecurityUserWithRoles
