@@ -83,6 +83,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
                 {
                     Cloner dataCloner = new Cloner();
                     IObjectSpace objectSpace = Application.CreateObjectSpace();
+                    objectSpace.ObjectChanged += new EventHandler<ObjectChangedEventArgs>(ObjectSpace_ObjectChanged);
                     object objectToClone = objectSpace.GetObject(e.SelectedObjects[0]);
                     // The check runs on a clone in a fresh object space, so it reads the stored
                     // state of the line, not unsaved edits.
