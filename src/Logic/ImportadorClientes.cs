@@ -66,7 +66,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
             using (UnitOfWork uow = new UnitOfWork())
             {
                 //for
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < datosDePagina().Rows.Count; i++)
                 {
                     string nombre;
 
