@@ -232,15 +232,17 @@ namespace DevExpress.Xpo
         }
 
         /// <summary>The stored objects of the type and its subclasses, then this session's new ones.</summary>
-        internal IEnumerable<T> All<T>()
+        internal IEnumerable<object> All(Type type)
         {
             List<Row> rows;
             lock (store.Sync)
-                rows = store.Tables.Values.SelectMany(t => t.Values).Where(r => typeof(T).IsAssignableFrom(r.Type)).ToList();
-            foreach (Row row in rows) yield return (T)(object)Load(row);
+                rows = store.Tables.Values.SelectMany(t => t.Values).Where(r => type.IsAssignableFrom(r.Type)).ToList();
+            foreach (Row row in rows) yield return Load(row);
             foreach (XPBaseObject obj in created.ToList())
-                if (obj is T) yield return (T)(object)obj;
+                if (type.IsInstanceOfType(obj)) yield return obj;
         }
+
+        internal IEnumerable<T> All<T>() { return All(typeof(T)).Cast<T>(); }
 
         XPBaseObject Load(Row row)
         {
@@ -426,7 +428,11 @@ namespace DevExpress.Xpo
         public XPCollection(Session session)
         {
             Session = session;
-            source = () => session.All<T>().Concat(added.Where(x => !session.IsNew(x as XPBaseObject)));
+            source = () =>
+            {
+                List<T> all = session.All<T>().ToList();
+                return all.Concat(added.Where(x => !all.Contains(x)));
+            };
             add = added.Add;
         }
 
@@ -461,7 +467,7 @@ namespace DevExpress.Xpo
 
         public IEnumerator GetEnumerator()
         {
-            return session.All<object>().Where(type.IsInstanceOfType).ToList().GetEnumerator();
+            return session.All(type).ToList().GetEnumerator();
         }
     }
 
