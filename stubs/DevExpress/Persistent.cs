@@ -73,7 +73,6 @@ namespace DevExpress.Persistent.BaseImpl.PermissionPolicy
         }
 
         /// <summary>The permissions recorded on this role; nothing enforces them.</summary>
-        [NonPersistent]
         public IList<string> Permissions { get { return permissions; } }
 
         public void AddObjectPermission<T>(string operations, string criteria, SecurityPermissionState state)

@@ -423,7 +423,6 @@ namespace DevExpress.ExpressApp.DC
     public interface ITypesInfo
     {
         IEnumerable<ITypeInfo> PersistentTypes { get; }
-        ITypeInfo FindTypeInfo(Type type);
     }
 
     public interface ITypeInfo
@@ -452,8 +451,6 @@ namespace DevExpress.ExpressApp.DC
         }
 
         public IEnumerable<ITypeInfo> PersistentTypes { get { return types; } }
-
-        public ITypeInfo FindTypeInfo(Type type) { return types.FirstOrDefault(t => t.Type == type); }
     }
 
     internal class TypeInfo : ITypeInfo

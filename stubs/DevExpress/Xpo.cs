@@ -188,11 +188,8 @@ namespace DevExpress.Xpo
         public Session(IDataLayer layer)
         {
             if (layer == null) throw new InvalidOperationException("No data layer: connect first (XpoDefault.DataLayer is null)");
-            DataLayer = layer;
             store = (MemoryStore)layer.ConnectionProvider;
         }
-
-        public IDataLayer DataLayer { get; private set; }
 
         internal bool TakeLoadingFlag()
         {
