@@ -18,6 +18,9 @@ if [ ! -f "$state/cert.pem" ]; then
 fi
 trusted=/usr/local/share/ca-certificates/cotizador-smtp-standin.crt
 if ! cmp -s "$state/cert.pem" "$trusted"; then
+  # Drop the old certificate first: Mono's store (synced by update-ca-certificates) loses the new one when both
+  # change in one update, as they share the subject.
+  if [ -f "$trusted" ]; then rm "$trusted"; update-ca-certificates >/dev/null 2>&1; fi
   cp "$state/cert.pem" "$trusted"
   update-ca-certificates >/dev/null 2>&1
 fi
