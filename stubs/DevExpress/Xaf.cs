@@ -46,6 +46,7 @@ namespace DevExpress.ExpressApp
     public class XafApplication : IDisposable
     {
         readonly List<ModuleBase> modules = new List<ModuleBase>();
+        List<Type> moduleTypes = new List<Type>();
 
         public IList<ModuleBase> Modules { get { return modules; } }
 
@@ -62,8 +63,8 @@ namespace DevExpress.ExpressApp
             modules.Clear();
             modules.AddRange(ordered);
             foreach (ModuleBase module in modules) module.Setup(this);
-            var types = modules.Select(m => m.GetType().Assembly).Distinct().SelectMany(a => a.GetTypes())
-                .Concat(modules.SelectMany(m => m.AdditionalExportedTypes))
+            moduleTypes = modules.Select(m => m.GetType().Assembly).Distinct().SelectMany(a => a.GetTypes()).ToList();
+            var types = moduleTypes.Concat(modules.SelectMany(m => m.AdditionalExportedTypes))
                 .Where(t => typeof(XPBaseObject).IsAssignableFrom(t) && !t.IsGenericTypeDefinition).Distinct();
             TypesInfo = new TypesInfo(types);
             foreach (ModuleBase module in modules) module.CustomizeTypesInfo(TypesInfo);
@@ -119,8 +120,7 @@ namespace DevExpress.ExpressApp
 
         internal IEnumerable<Type> ControllerTypes()
         {
-            return modules.Select(m => m.GetType().Assembly).Distinct().SelectMany(a => a.GetTypes())
-                .Where(t => typeof(Controller).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
+            return moduleTypes.Where(t => typeof(Controller).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null);
         }
 
         public void Dispose() { }

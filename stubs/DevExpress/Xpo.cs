@@ -216,9 +216,14 @@ namespace DevExpress.Xpo
         {
             if (key == null) return null;
             Row row;
-            lock (store.Sync)
-                row = store.Tables.Values.SelectMany(t => t.Values).FirstOrDefault(r => type.IsAssignableFrom(r.Type) && KeysEqual(r.Key, key));
+            lock (store.Sync) row = Stored(type).FirstOrDefault(r => KeysEqual(r.Key, key));
             return row == null ? null : Load(row);
+        }
+
+        /// <summary>The stored rows of the type and its subclasses; callers hold the store's lock.</summary>
+        IEnumerable<Row> Stored(Type type)
+        {
+            return store.Tables.Values.SelectMany(t => t.Values).Where(r => type.IsAssignableFrom(r.Type));
         }
 
         static bool KeysEqual(object stored, object key)
@@ -232,8 +237,7 @@ namespace DevExpress.Xpo
         internal IEnumerable<object> All(Type type)
         {
             List<Row> rows;
-            lock (store.Sync)
-                rows = store.Tables.Values.SelectMany(t => t.Values).Where(r => type.IsAssignableFrom(r.Type)).ToList();
+            lock (store.Sync) rows = Stored(type).ToList();
             foreach (Row row in rows) yield return Load(row);
             foreach (XPBaseObject obj in created.ToList())
                 if (type.IsInstanceOfType(obj)) yield return obj;
