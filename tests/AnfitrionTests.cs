@@ -135,6 +135,8 @@ namespace Cotizador.Tests
             DetalleCotizacion enVista;
             Frame frame = Anfitrion.Mostrar(application, linea, out enVista);
             IObjectSpace os = frame.View.ObjectSpace;
+            enVista.Cantidad = 2;
+            Assert.Null(enVista.CodigoProducto);
             enVista.VidrioUnoFK = (Vidrio)os.GetObject(gris);
             enVista.CamaraFK = (Camara)os.GetObject(camara);
             enVista.VidrioDosFK = (Vidrio)os.GetObject(bronce);

@@ -9,7 +9,7 @@ namespace Cotizador.Tests
 {
     public class CotizacionTests
     {
-        static double Cortar(double valor) { return Math.Truncate(valor * 100) / 100; }
+        static double Cortar(double valor) { return (double)(Math.Truncate((decimal)valor * 100) / 100); }
 
         [Fact]
         public void TotalesDeUnaCotizacionGuardadaYReleida()
@@ -40,15 +40,15 @@ namespace Cotizador.Tests
                 Assert.Equal(0.5, grande.AreaUnitariaFACT, 9);
                 Assert.Equal(3.0, grande.MedidaCamara, 9);
                 Assert.Equal(3.0 * precioCamara, grande.CostoCamara, 9);
-                Assert.Equal(precio1 + precio2 + 3.0 * precioCamara, grande.PrecioDVH, 9);
-                Assert.Equal((precio1 + precio2 + 3.0 * precioCamara) * 1.5, grande.Total, 9);
+                Assert.Equal(precio1 + precio2 + 3.0 * precioCamara / 0.5, grande.PrecioDVH, 9);
+                Assert.Equal((precio1 + precio2) * 1.5 + 3.0 * precioCamara * 3, grande.Total, 9);
 
                 Assert.Equal(0.2, chico.AreaUnitaria, 9);
                 Assert.Equal(0.4, chico.AreaUnitariaFACT, 9);
                 Assert.Equal(0.8, chico.AreaTotalFACT, 9);
                 Assert.Equal(2.8, chico.MedidaCamara, 9);
                 Assert.Equal(2.8 * precioCamara, chico.CostoCamara, 9);
-                Assert.Equal((precio1 + precio2 + 2.8 * precioCamara) * 0.8, chico.Total, 9);
+                Assert.Equal((precio1 + precio2) * 0.8 + 2.8 * precioCamara * 2, chico.Total, 9);
 
                 double neto = Cortar(grande.Total + chico.Total);
                 double entrega = Cortar(neto * 0.06);
@@ -62,6 +62,11 @@ namespace Cotizador.Tests
                 cot.HayServicioEntrega = false;
                 Assert.Equal(0, cot.ServEntrega);
                 Assert.Equal(Cortar(neto * 0.21), cot.ImpIVA);
+
+                var centavos = new Cotizacion(uow);
+                new DetalleCotizacion(uow) { CotizacionFK = centavos, VidrioUnoFK = Datos.Vidrio(uow, "FLOAT", "GRIS", "4", 0.29), VidrioDosFK = Datos.Vidrio(uow, "FLOAT", "GRIS", "4", 0), Ancho = 1000, Alto = 1000, Cantidad = 1 };
+                Assert.Equal(0.29, centavos.Neto);
+                Assert.Equal(0.29 + 0.06, centavos.TotalCotizacion, 9);
             }
         }
 
@@ -98,16 +103,20 @@ namespace Cotizador.Tests
         public void ObtenerCodigoBuscaEnProductosGuardados()
         {
             Datos.Conectar();
+            string e1 = Datos.Numero().ToString();
             using (var uow = new UnitOfWork())
             {
-                string e1 = Datos.Numero().ToString();
                 var linea = new DetalleCotizacion(uow) { VidrioUnoFK = Datos.Vidrio(uow, "FLOAT", "INCOLORO", e1, 1), VidrioDosFK = Datos.Vidrio(uow, "FLOAT", "GRIS", "6", 1), CamaraFK = Datos.Camara(uow, 9, 1) };
                 Assert.Equal(string.Empty, linea.obtenerCodigo());
                 new Producto(uow) { Codigo = "P" + e1, Descripcion = "DVH F" + e1 + "INC/CAM 9/F6GR templado" };
                 new Producto(uow) { Codigo = "OTRO" + e1, Descripcion = "dvh f" + e1 + "inc/cam 10/f6gr" };
                 uow.CommitChanges();
                 Assert.Equal("P" + e1, linea.obtenerCodigo());
+                linea.VidrioDosFK = null;
+                Assert.Equal(string.Empty, linea.obtenerCodigo());
             }
+            using (var uow = new UnitOfWork())
+                Assert.Equal("DVH F" + e1 + "INC/CAM 9/F6GR templado", uow.Query<Producto>().Single(p => p.Codigo == "P" + e1).Descripcion);
         }
 
         [Fact]

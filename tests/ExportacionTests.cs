@@ -95,6 +95,9 @@ namespace Cotizador.Tests
             application.Logon(nombre, "");
             Cotizacion enVista;
             Frame frame = Anfitrion.Mostrar(application, rechazada, out enVista);
+            Assert.Equal(new[] { "Se canceló la exportación" }, Anfitrion.Responder(() => frame.GetAction("Exportar todas").DoExecute()));
+            using (var uow = new UnitOfWork())
+                Assert.All(aprobadas, c => Assert.Equal(default(DateTime), uow.GetObjectByKey<Cotizacion>(c.IdCotizacion).Sincronizado));
             Anfitrion.Responder(() => frame.GetAction("Exportar todas").DoExecute(), archivo);
             Assert.Equal(aprobadas.SelectMany(c => c.Detalles.OrderBy(d => d.IdDetalleCotizacion).Select(d => Linea(c, d))), File.ReadAllLines(archivo));
             using (var uow = new UnitOfWork())

@@ -35,6 +35,7 @@ namespace Cotizador.Tests
             var hoja = new DataTable("Hoja1");
             foreach (string columna in new[] { "name", "tax_id", "email", "address" }) hoja.Columns.Add(columna);
             hoja.Columns.Add("saldo_cash", typeof(decimal));
+            foreach (string columna in new[] { "telefono", "dirCodigoPostal", "dirProvincia", "debtor_ref" }) hoja.Columns.Add(columna);
             foreach (object[] fila in filas) hoja.Rows.Add(fila);
             return hoja;
         }
@@ -43,32 +44,38 @@ namespace Cotizador.Tests
         public void ImportarRecorreTodasLasFilasYRegistraCadaUna()
         {
             Datos.Conectar();
-            string existente = "Existente " + Datos.Numero(), nuevo = "Nuevo " + Datos.Numero();
+            string existente = "Existente " + Datos.Numero(), nuevo = "Nuevo " + Datos.Numero(), conCuit = "Con CUIT " + Datos.Numero();
+            string cuit = Datos.Numero().ToString(), cuitNuevo = "20-" + Datos.Numero() + "-1", provincia = "Provincia " + cuit;
             using (var uow = new UnitOfWork())
             {
                 new Cliente(uow) { RazonSocial = existente };
+                new Cliente(uow) { RazonSocial = "Otro " + cuit, CUIT = "20" + cuit + "9" };
+                new Provincia(uow) { Nombre = provincia };
                 uow.CommitChanges();
             }
             var importador = ConHoja(Hoja(
                 new object[] { "  " + nuevo + " ", "", "nuevo@cliente.test", "Calle 1", DBNull.Value },
                 new object[] { existente, "", "", "", DBNull.Value },
-                new object[] { "", "20-12345678-9", "", "", 150m },
-                new object[] { "", "20-87654321-0", "", "", 0m },
+                new object[] { "", "20-" + cuit + "-9", "", "", 150m },
+                new object[] { conCuit, cuitNuevo, "", "", 0m, "4555-1234", "1425", provincia, "D" + cuit },
                 new object[] { DBNull.Value, "", "", "", DBNull.Value }));
             importador.Importar();
 
-            var tipos = new[] { Tipo.Grabado, Tipo.Repetido, Tipo.Actualizado, Tipo.Repetido, Tipo.SinDatos };
+            var tipos = new[] { Tipo.Grabado, Tipo.Repetido, Tipo.Actualizado, Tipo.Grabado, Tipo.SinDatos };
             Assert.Equal(tipos, importador.Log.Select(l => l.TipoLog).ToArray());
             Assert.Equal(Enumerable.Range(0, 5), importador.Log.Select(l => l.row));
             Func<Tipo, string> filas = t => string.Join(", ", Enumerable.Range(0, 5).Where(i => tipos[i] == t).Select(i => i + 2));
-            Assert.Equal("Importacion finalizada\nGuardadas 1 filas\n"
-                + "Hay 2 filas repetidas: " + filas(Tipo.Repetido) + "\nHay 1 filas actualizadas: " + filas(Tipo.Actualizado)
+            Assert.Equal("Importacion finalizada\nGuardadas 2 filas\n"
+                + "Hay 1 filas repetidas: " + filas(Tipo.Repetido) + "\nHay 1 filas actualizadas: " + filas(Tipo.Actualizado)
                 + "\nHay 1 filas sin datos o incompletas: " + filas(Tipo.SinDatos) + "\nFallaron 0 filas: \n", importador.GetLog());
             using (var uow = new UnitOfWork())
             {
                 Cliente cliente = uow.Query<Cliente>().Single(c => c.RazonSocial == nuevo);
                 Assert.Equal(new[] { "nuevo@cliente.test", "Calle 1", "999999999" }, new[] { cliente.Email, cliente.Direccion, cliente.CUIT });
+                Assert.Null(cliente.Codigo);
                 Assert.Single(uow.Query<Cliente>(), c => c.RazonSocial == existente);
+                cliente = uow.Query<Cliente>().Single(c => c.RazonSocial == conCuit);
+                Assert.Equal(new[] { cuitNuevo, "4555-1234", "1425", provincia, "D" + cuit }, new[] { cliente.CUIT, cliente.Telefono, cliente.CP, cliente.ProvinciaFK.Nombre, cliente.Codigo });
             }
         }
 

@@ -73,6 +73,15 @@ namespace Cotizador.Tests
                 vendedor.UserName += "x";
                 Assert.Equal(1, cambios);
             }
+            string tipo = "T" + idVendedor;
+            for (int i = 0; i < 2; i++)
+                using (var uow = new UnitOfWork())
+                {
+                    new TipoVendedor(uow) { Descripcion = tipo + i };
+                    uow.CommitChanges();
+                }
+            using (var uow = new UnitOfWork())
+                Assert.Equal(2, uow.Query<TipoVendedor>().Where(t => t.Descripcion.StartsWith(tipo)).Select(t => t.IdTipoVendedor).Distinct().Count());
         }
     }
 }

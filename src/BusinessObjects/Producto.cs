@@ -48,19 +48,16 @@ namespace Rallelia.MELVARIA.Cotizador.Module.BusinessObjects
         public string Descripcion
         {
             get {
-                // The description is always returned in lower case, while the stored value keeps
-                // its original case.
+                // The description is returned as stored, so saving keeps its capitals; the product
+                // lookups lower-case it where they compare.
                 if (fDescripcion != null)
                 {
-                    return fDescripcion.ToLower();
+                    return fDescripcion;
                 }
                 else {
-                    // Null stays null instead of failing in ToLower.
                     return null;
                 }
             }
-            // Assigning the lower-cased read value back marks the object modified if the stored
-            // text had capitals.
             set { SetPropertyValue(nameof(Descripcion), ref fDescripcion, value); }
         }
 

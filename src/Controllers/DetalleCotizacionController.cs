@@ -159,10 +159,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
                 // Loads all products of the line's session; the filter below runs in memory, not
                 // in the database.
                 XPCollection<Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto> productos = new XPCollection<Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto>(detalle.Session);
-                // Matching is case-sensitive against Descripcion after only the search text is
-                // lowercased; the first containing description wins, and an empty code matches any
-                // product.
-                Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto producto = productos.Where(x => x.Descripcion.Contains(detalle.CodigoNoPersistente2.ToLower())).FirstOrDefault();
+                // Both texts are lowercased; the first containing description wins, and a blank
+                // code matches no product.
+                Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto producto = productos.Where(x => !String.IsNullOrWhiteSpace(detalle.CodigoNoPersistente2) && x.Descripcion.ToLower().Contains(detalle.CodigoNoPersistente2.ToLower())).FirstOrDefault();
                 if (producto != null)
                 {
                     detalle.CodigoProducto = producto.Codigo;
@@ -177,7 +176,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
         protected override void OnActivated()
         {
             base.OnActivated();
-            // The handler is attached on every activation and never detached in OnDeactivated.
+            // The handler is attached on every activation and detached in OnDeactivated.
             this.ObjectSpace.ObjectChanged += new EventHandler<ObjectChangedEventArgs>(ObjectSpace_ObjectChanged);
         }
         protected override void OnViewControlsCreated()
@@ -186,6 +185,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
         }
         protected override void OnDeactivated()
         {
+            this.ObjectSpace.ObjectChanged -= new EventHandler<ObjectChangedEventArgs>(ObjectSpace_ObjectChanged);
             base.OnDeactivated();
         }
         protected override void Dispose(bool disposing)

@@ -75,7 +75,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                     //cuit para validar
                     string cuittemp = ValidarString(DatoCelda<string>(i, Campo.CUIT), 0).Replace("-", "");
 
-                    if (!String.IsNullOrEmpty(cuittemp) || cuittemp == "99999999999" && cuittemp != "00-00000000-0")
+                    if ((!String.IsNullOrEmpty(cuittemp) || cuittemp == "99999999999" && cuittemp != "00-00000000-0") && uow.Query<Cliente>().Any(xpo => xpo.CUIT == cuittemp))
                     {
                         var DsClienteMdc =  uow.Query<Cliente>().FirstOrDefault(xpo => xpo.CUIT == cuittemp);
 
@@ -149,6 +149,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                                 cliente.RazonSocial = nombre;
                                 cliente.Direccion = direccion;
                                 cliente.CUIT = String.IsNullOrEmpty(CUIT) ? "999999999" : CUIT;
+                                cliente.Codigo = String.IsNullOrEmpty(codigo) ? null : codigo;
+                                cliente.Telefono = telefono;
+                                cliente.CP = dirCodigoPostal;
+                                cliente.ProvinciaFK = uow.Query<Provincia>().FirstOrDefault(xpo => xpo.Nombre == dirProvincia);
                                  
                                 cliente.Save();
                                 uow.CommitTransaction();

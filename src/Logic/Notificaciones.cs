@@ -9,9 +9,8 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
 	public static class Notificaciones
 	{
 		public static bool isExecuted;
-		public static void SendMail(Session session)
+		public static void SendMail(Cotizacion cotizacion)
 		{
-			Cotizacion cotizacion = new Cotizacion(session);
 			if (!isExecuted)
 			{
 				if (cotizacion != null)

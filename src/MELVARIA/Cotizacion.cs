@@ -338,9 +338,11 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                     totalNeto = totalNeto + item.Total;
                 }
                 // Each money figure is cut toward zero, not rounded, to two decimals. For example,
-                // a line sum of 1234.5678 gives 1234.56. The value is summed from Detalles on
-                // every read, so the stored fNeto is never returned by the getter.
-                return System.Math.Truncate(totalNeto * 100) / 100;
+                // a line sum of 1234.5678 gives 1234.56. The cut is made in decimal, so a sum such
+                // as 0.29, whose double sits just below it, keeps its last cent. The value is
+                // summed from Detalles on every read, so the stored fNeto is never returned by the
+                // getter.
+                return (double)(System.Math.Truncate((decimal)totalNeto * 100) / 100);
             }
             set { SetPropertyValue("Neto", ref fNeto, value); }
         }
@@ -367,7 +369,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                     // set. For example, a Neto of 1000.00 gives 60.00. Because it is recomputed
                     // from Neto, editing the lines changes the fee at once.
                     servPor = Neto * 0.06;
-                    return System.Math.Truncate(servPor * 100) / 100;
+                    return (double)(System.Math.Truncate((decimal)servPor * 100) / 100);
                 }
                 else
                 {
@@ -387,7 +389,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                 // 0.21 gives 222.60. Each part is truncated first and the product is truncated
                 // again, so the result can sit a cent below a single rounding of the raw sums.
                 impIva = (Neto + ServEntrega) * 0.21;
-                return System.Math.Truncate(impIva * 100) / 100;
+                return (double)(System.Math.Truncate((decimal)impIva * 100) / 100);
             }
             set { SetPropertyValue("ImpIVA", ref fImpIVA, value); }
         }
@@ -402,7 +404,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                 // once more. For example, 1000.00 + 60.00 + 222.60 gives 1282.60. The setter
                 // writes the field, but the getter never reads it back.
                 total = Neto + ServEntrega + ImpIVA;
-                return System.Math.Truncate(total * 100) / 100;
+                return (double)(System.Math.Truncate((decimal)total * 100) / 100);
             }
             set { SetPropertyValue("TotalCotizacion", ref fTotalCotizacion, value); }
         }
@@ -498,9 +500,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                                 // tabs inside become the field separators.
                                 sourceList.Add(cotizacion.NumeroCotizacion + "\t" + item.IdDetalleCotizacion + "\t" + cotizacion.ClienteFK.Codigo + "\t" + fechaEmi + "\t" + item.Codigo + "\t" + item.AreaUnitaria + "\t" + item.AreaUnitariaFACT + "\t" + fechaEst + "\t" + item.Cantidad + "\t" + item.Alto + "\t" + item.Ancho + "\t" + camara + "\t" + borde);
                             }
-                            // The sync stamp is set before the file is written. If the dialog is
-                            // cancelled, the stamp still changes, and AutoCommit saves it.
-                            cotizacion.Sincronizado = DateTime.Now;
+                            // The sync stamp is set before the file is written, and only when a
+                            // file was chosen in the dialog.
+                            if (dialog.FileName != "")
+                                cotizacion.Sincronizado = DateTime.Now;
                         }
                     }
                     grid.DataSource = sourceList;
@@ -512,7 +515,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                     csvOptions.Separator = "\t";
                     csvOptions.QuoteStringsWithSeparators = true;
 
-                    // A cancelled dialog leaves FileName empty, and this is the only check for it.
+                    // A cancelled dialog leaves FileName empty.
                     if (dialog.FileName != "")
                     {
                         grid.ExportToCsv(dialog.FileName, csvOptions);
@@ -611,8 +614,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                         {                            
                             grid.ExportToCsv(dialog.FileName, csvOptions);
                             MessageBox.Show("Los datos fueron exportados correctamente");
-                            // Here the stamp is set only after a successful write, unlike in
-                            // ActionMethodExportarTodas.
+                            // Here the stamp is set only after a successful write.
                             Sincronizado = DateTime.Now;
 
                             List<string> file = new List<string>();

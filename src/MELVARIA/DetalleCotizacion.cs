@@ -203,16 +203,15 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
         public string obtenerCodigo()
         {
             // Walks every Producto. When several descriptions contain the code, the last match
-            // wins, so the result depends on cursor order. With no match it returns an empty
-            // string.
+            // wins, so the result depends on cursor order. With no match, or while the code is
+            // still empty, it returns an empty string.
             XPCursor cursor = new XPCursor(Session, typeof(Producto));
             List<Producto> colGenericaProductos = new List<Producto>();
             string lsCodigo = string.Empty;
             foreach (Producto product in cursor)
             {
-                // Any product with a null Descripcion throws here. An empty CodigoNoPersistente
-                // matches every description that is not null.
-                if (product.Descripcion.Contains(this.CodigoNoPersistente.ToLower()))
+                // Any product with a null Descripcion throws here.
+                if (this.CodigoNoPersistente != string.Empty && product.Descripcion.ToLower().Contains(this.CodigoNoPersistente.ToLower()))
                 {
                     lsCodigo = product.Codigo;
                 }
@@ -485,10 +484,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
                 if (VidrioUnoFK != null && VidrioDosFK != null)
                 {
                     double lsPrecioDVH = 0.0;
-                    // Adds the two pane prices, taken per unit, to the spacer cost of the whole
-                    // unit. Total then multiplies this sum by the billed area. Example: 10 + 12 +
-                    // (3.0 × 2) = 28.
-                    lsPrecioDVH = VidrioUnoFK.Precio + VidrioDosFK.Precio + CostoCamara;
+                    // Price per billed square metre: the two pane prices plus the spacer cost of
+                    // one unit spread over its billed area, so Total charges the spacer once per
+                    // unit. Example: 10 + 12 + (3.0 × 2) / 0.5 = 34.
+                    lsPrecioDVH = VidrioUnoFK.Precio + VidrioDosFK.Precio + CostoCamara / AreaUnitariaFACT;
                     return lsPrecioDVH;
                 }
                 else
@@ -502,7 +501,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
         public double Total
         {
             get {
-                // Example: PrecioDVH 28 × AreaTotalFACT 1.2 = 33.6. When Cantidad is 0, the stored
+                // Example: PrecioDVH 34 × AreaTotalFACT 1.5 = 51. When Cantidad is 0, the stored
                 // Total is returned instead.
                 if (Cantidad != 0)
                 {

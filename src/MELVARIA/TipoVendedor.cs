@@ -22,11 +22,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
             base.AfterConstruction();
         }
 
-        /// <summary>
-        /// Key without auto-generation, unlike the other classes, so the id has to be assigned
-        /// before saving.
-        /// </summary>
-        [DevExpress.Xpo.Key, VisibleInDashboards(false), VisibleInDetailView(false), VisibleInListView(false), VisibleInLookupListView(false), VisibleInReports(false)]
+        [DevExpress.Xpo.Key(true), VisibleInDashboards(false), VisibleInDetailView(false), VisibleInListView(false), VisibleInLookupListView(false), VisibleInReports(false)]
         public int IdTipoVendedor
         {
             get { return fIdTipoVendedor; }
