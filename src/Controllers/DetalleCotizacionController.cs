@@ -25,33 +25,29 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
     public class DetalleCotizacionController : ViewController
     {
         DetalleCotizacion detalle;
-        Session session;
         bool isExecuted;
         private IContainer components = null;
 
         public DetalleCotizacionController()
         {
-            TargetObjectType = typeof(MELVARIA.DetalleCotizacion);
+            TargetObjectType = typeof(DetalleCotizacion);
             // "Copiar y Nuevo" needs exactly one selected line because only SelectedObjects[0] is
             // read.
             SimpleAction clonarDetalle = new SimpleAction(this, "Copiar y Nuevo", PredefinedCategory.Edit);
             clonarDetalle.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
             clonarDetalle.ImageName = "MenuBar_CloneObject";
-            clonarDetalle.Execute += new SimpleActionExecuteEventHandler(action_Execute);
+            clonarDetalle.Execute += clonarDetalle_Execute;
 
-            TargetObjectType = typeof(MELVARIA.DetalleCotizacion);
-            // Setting TargetObjectType again has no effect; both actions share this controller's
-            // target type.
-            SimpleAction irAlSitio = new SimpleAction(this, "Validar detalle", PredefinedCategory.Edit);
-            irAlSitio.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
-            irAlSitio.ImageName = "MenuBar_CloneObject";
-            irAlSitio.Execute += new SimpleActionExecuteEventHandler(action_Execute2);
+            SimpleAction validarDetalle = new SimpleAction(this, "Validar detalle", PredefinedCategory.Edit);
+            validarDetalle.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
+            validarDetalle.ImageName = "MenuBar_CloneObject";
+            validarDetalle.Execute += validarDetalle_Execute;
         }
         /// <summary>
         /// Opens the copy in a separate object space, so the copy is committed only when that new
         /// view is saved and the original view stays untouched.
         /// </summary>
-        private void action_Execute(Object sender, SimpleActionExecuteEventArgs e)
+        private void clonarDetalle_Execute(Object sender, SimpleActionExecuteEventArgs e)
         {
             try
             {
@@ -60,7 +56,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
                 // GetObject looks the selection up in the new object space; any exception here or
                 // in the cloning is reported as an unsaved line.
                 object objectToClone = objectSpace.GetObject(e.SelectedObjects[0]);
-                object cloneObj = dataCloner.CloneTo(objectToClone, typeof(MELVARIA.DetalleCotizacion));
+                object cloneObj = dataCloner.CloneTo(objectToClone, typeof(DetalleCotizacion));
                 DetailView detailView = Application.CreateDetailView(objectSpace, cloneObj);
                 detailView.ViewEditMode = ViewEditMode.Edit;
                 e.ShowViewParameters.CreatedView = detailView;
@@ -75,7 +71,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
         /// Runs once per controller instance after a notice has been sent, because isExecuted then
         /// blocks further checks; lines with a product code do not set the flag.
         /// </summary>
-        private void action_Execute2(Object sender, SimpleActionExecuteEventArgs e)
+        private void validarDetalle_Execute(Object sender, SimpleActionExecuteEventArgs e)
         {
             try 
             {
@@ -83,26 +79,21 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
                 {
                     Cloner dataCloner = new Cloner();
                     IObjectSpace objectSpace = Application.CreateObjectSpace();
-                    objectSpace.ObjectChanged += new EventHandler<ObjectChangedEventArgs>(ObjectSpace_ObjectChanged);
+                    objectSpace.ObjectChanged += ObjectSpace_ObjectChanged;
                     object objectToClone = objectSpace.GetObject(e.SelectedObjects[0]);
                     // The check runs on a clone in a fresh object space, so it reads the stored
                     // state of the line, not unsaved edits.
-                    object cloneObj = dataCloner.CloneTo(objectToClone, typeof(MELVARIA.DetalleCotizacion));
-                    MELVARIA.DetalleCotizacion item = (MELVARIA.DetalleCotizacion)cloneObj;
+                    DetalleCotizacion item = (DetalleCotizacion)dataCloner.CloneTo(objectToClone, typeof(DetalleCotizacion));
                     if (item != null)
                     {
                         // A null CodigoProducto means ObjectSpace_ObjectChanged found no matching
                         // product, which triggers the e-mail.
                         if (item.CodigoProducto == null)
                         {
-                            string server;
-                            string port;
-                            string userName;
-                            string password;
-                            server = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Servidor"];
-                            port = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Port"];
-                            userName = System.Configuration.ConfigurationSettings.AppSettings["SMTP_UserName"];
-                            password = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Password"];
+                            string server = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Servidor"];
+                            string port = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Port"];
+                            string userName = System.Configuration.ConfigurationSettings.AppSettings["SMTP_UserName"];
+                            string password = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Password"];
                             // Convert.ToInt32 throws on a missing or non-numeric SMTP_Port, and
                             // the catch below then shows the unsaved-quote message instead.
                             SmtpClient smtpClient = new SmtpClient(server, Convert.ToInt32(port));
@@ -158,10 +149,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
                 detalle = (DetalleCotizacion)e.Object;
                 // Loads all products of the line's session; the filter below runs in memory, not
                 // in the database.
-                XPCollection<Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto> productos = new XPCollection<Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto>(detalle.Session);
+                XPCollection<Producto> productos = new XPCollection<Producto>(detalle.Session);
                 // Both texts are lowercased; the first containing description wins, and a blank
                 // code matches no product.
-                Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.Producto producto = productos.Where(x => !String.IsNullOrWhiteSpace(detalle.CodigoNoPersistente2) && x.Descripcion.ToLower().Contains(detalle.CodigoNoPersistente2.ToLower())).FirstOrDefault();
+                Producto producto = productos.Where(x => !String.IsNullOrWhiteSpace(detalle.CodigoNoPersistente2) && x.Descripcion.ToLower().Contains(detalle.CodigoNoPersistente2.ToLower())).FirstOrDefault();
                 if (producto != null)
                 {
                     detalle.CodigoProducto = producto.Codigo;
@@ -177,7 +168,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
         {
             base.OnActivated();
             // The handler is attached on every activation and detached in OnDeactivated.
-            this.ObjectSpace.ObjectChanged += new EventHandler<ObjectChangedEventArgs>(ObjectSpace_ObjectChanged);
+            this.ObjectSpace.ObjectChanged += ObjectSpace_ObjectChanged;
         }
         protected override void OnViewControlsCreated()
         {
@@ -185,7 +176,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
         }
         protected override void OnDeactivated()
         {
-            this.ObjectSpace.ObjectChanged -= new EventHandler<ObjectChangedEventArgs>(ObjectSpace_ObjectChanged);
+            this.ObjectSpace.ObjectChanged -= ObjectSpace_ObjectChanged;
             base.OnDeactivated();
         }
         protected override void Dispose(bool disposing)
