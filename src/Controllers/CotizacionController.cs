@@ -25,34 +25,31 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
             // Set Target of the controller
             TargetObjectType = typeof(Cotizacion);
 
-            // Create a simple button that aprove a cotizacion
-            SimpleAction aprobarCotizacionSimpleAction = new SimpleAction(this, "Validar Cotización", PredefinedCategory.Edit);
-            aprobarCotizacionSimpleAction.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
-            aprobarCotizacionSimpleAction.ImageName = "Action_Grant";
-            aprobarCotizacionSimpleAction.Execute += action_Execute;
-            // Set Target of the controller
-            TargetObjectType = typeof(Cotizacion);
+            // Create a simple button that validates an approved cotizacion
+            SimpleAction validarCotizacionSimpleAction = new SimpleAction(this, "Validar Cotización", PredefinedCategory.Edit);
+            validarCotizacionSimpleAction.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
+            validarCotizacionSimpleAction.ImageName = "Action_Grant";
+            validarCotizacionSimpleAction.Execute += validarCotizacion_Execute;
 
             // Create a simple button that previews the cotizacion report
             SimpleAction reporteCotizacionSimpleAction = new SimpleAction(this, "Imprimir reporte personalizado", PredefinedCategory.Edit);
             reporteCotizacionSimpleAction.SelectionDependencyType = SelectionDependencyType.RequireSingleObject;
             reporteCotizacionSimpleAction.ImageName = "Action_Printing_Preview";
-            reporteCotizacionSimpleAction.Execute += action_Execute3;
+            reporteCotizacionSimpleAction.Execute += reporteCotizacion_Execute;
         }
-        private void action_Execute(System.Object sender, DevExpress.ExpressApp.Actions.SimpleActionExecuteEventArgs e)
+        private void validarCotizacion_Execute(Object sender, SimpleActionExecuteEventArgs e)
         {
             try
             {
                 if (!isExecuted)
                 {
-                    Cloner Clonador = new Cloner();
+                    Cloner clonador = new Cloner();
 
-                    IObjectSpace objs = this.Application.CreateObjectSpace();
+                    IObjectSpace objectSpace = this.Application.CreateObjectSpace();
 
-                    object selectedObject = objs.GetObject(e.SelectedObjects[0]);
+                    object selectedObject = objectSpace.GetObject(e.SelectedObjects[0]);
 
-                    object clonedObject = Clonador.CloneTo(selectedObject, typeof(Cotizacion));
-                    Cotizacion cotizacion = (Cotizacion)clonedObject;
+                    Cotizacion cotizacion = (Cotizacion)clonador.CloneTo(selectedObject, typeof(Cotizacion));
                     if (cotizacion != null)
                     {
                         if (cotizacion.EstadoFK.Descripcion == "Aprobado")
@@ -62,20 +59,20 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
                             {
                                 if (cotizacion.ClienteFK.Codigo == null)
                                 {
-                                    string SMTP_Server = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Servidor"];
-                                    string SMTP_Port = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Port"];
-                                    string SMTP_UserName = System.Configuration.ConfigurationSettings.AppSettings["SMTP_UserName"];
-                                    string SMTP_Password = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Password"];
+                                    string server = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Servidor"];
+                                    string port = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Port"];
+                                    string userName = System.Configuration.ConfigurationSettings.AppSettings["SMTP_UserName"];
+                                    string password = System.Configuration.ConfigurationSettings.AppSettings["SMTP_Password"];
 
-                                    var client = new SmtpClient(SMTP_Server, Convert.ToInt32(SMTP_Port));
+                                    var client = new SmtpClient(server, Convert.ToInt32(port));
                                     client.UseDefaultCredentials = false;
-                                    client.Credentials = new System.Net.NetworkCredential(SMTP_UserName, SMTP_Password);
+                                    client.Credentials = new System.Net.NetworkCredential(userName, password);
                                     client.DeliveryMethod = SmtpDeliveryMethod.Network;
                                     client.EnableSsl = true;
 
                                     MailMessage mailMessage = new MailMessage();
-                                    mailMessage.From = new MailAddress(SMTP_UserName);
-                                    mailMessage.To.Add(new MailAddress(SMTP_UserName));
+                                    mailMessage.From = new MailAddress(userName);
+                                    mailMessage.To.Add(new MailAddress(userName));
                                     mailMessage.Subject = "Cotizador - AVISO CLIENTE";
                                     mailMessage.IsBodyHtml = true;
                                     mailMessage.Body = "<p>El usuario <b>" + cotizacion.CotizadoPor.UserName + "</b> está intentando cotizarle al cliente <b>" + cotizacion.ClienteFK.RazonSocial + "</b>.</p>";
@@ -104,20 +101,20 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Controllers
             }
         }
 
-        private void action_Execute3(System.Object sender, DevExpress.ExpressApp.Actions.SimpleActionExecuteEventArgs e)
+        private void reporteCotizacion_Execute(Object sender, SimpleActionExecuteEventArgs e)
         {
             try
             {
-                IObjectSpace os = DevExpress.ExpressApp.ReportsV2.ReportDataProvider.ReportObjectSpaceProvider.CreateObjectSpace(typeof(ReportDataV2));
+                IObjectSpace os = ReportDataProvider.ReportObjectSpaceProvider.CreateObjectSpace(typeof(ReportDataV2));
                 Cotizacion cotizacion = os.GetObject(e.SelectedObjects[0]) as Cotizacion;
                 IReportDataV2 portadaReport = os.FindObject<ReportDataV2>(CriteriaOperator.Parse("[DisplayName] = 'Cotizacion'"));
                 string handle = ReportDataProvider.ReportsStorage.GetReportContainerHandle(portadaReport);
                 ReportServiceController controller = Frame.GetController<ReportServiceController>();
                 if (controller != null)
                 {
-                    CriteriaOperator cO = CriteriaOperator.Parse(String.Format("NumeroCotizacion = {0}", cotizacion.NumeroCotizacion));
+                    CriteriaOperator criteria = CriteriaOperator.Parse(String.Format("NumeroCotizacion = {0}", cotizacion.NumeroCotizacion));
 
-                    controller.ShowPreview(handle, cO);
+                    controller.ShowPreview(handle, criteria);
 
                 }
             }catch(Exception ex)
