@@ -55,8 +55,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
                 // This reads every Borde in the session and filters in memory, so the cost grows
                 // with the size of the Borde table.
                 XPCollection<Borde> colBordes = new XPCollection<Borde>(base.Session);
-                Borde FiloMatado = colBordes.Where(x => x.Descripcion == "Filo matado").FirstOrDefault(); //Busca Filo Matado como opción por defecto
-                this.BordeFK = FiloMatado;
+                this.BordeFK = colBordes.Where(x => x.Descripcion == "Filo matado").FirstOrDefault(); //Busca Filo Matado como opción por defecto
             }
         }
 
@@ -206,7 +205,6 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
             // wins, so the result depends on cursor order. With no match, or while the code is
             // still empty, it returns an empty string.
             XPCursor cursor = new XPCursor(Session, typeof(Producto));
-            List<Producto> colGenericaProductos = new List<Producto>();
             string lsCodigo = string.Empty;
             foreach (Producto product in cursor)
             {
@@ -255,14 +253,11 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
                         {
                             string lsVidrioDos = fVidrioDosFK.Tipo.Substring(0, 1);
 
-                            // Example: classification "DVH", glass type "Float", chamber 12, glass
-                            // type "Float" gives "DFLOAT12F"... no. Example: classification letter
-                            // D, pane letters F and F, chamber 12 give "D" + "F" + "12" + "F" =
-                            // "DF12F".
+                            // Example: classification letter D, pane letters F and F, chamber 12
+                            // give "D" + "F" + "12" + "F" = "DF12F".
                             string lsCodigoCompleto = lsClasificacion + lsVidrioUno + lsCamara + lsVidrioDos;
 
-                            string lsCodCompletoMayusculas = string.Empty;
-                            lsCodCompletoMayusculas = lsCodigoCompleto.ToUpper();
+                            string lsCodCompletoMayusculas = lsCodigoCompleto.ToUpper();
 
                             // The text always has at least the chamber digits at this point, so
                             // the empty branch and its message box are not reached.
@@ -306,9 +301,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
                 // height still returns 0.
                 if (Ancho != 0)
                 {
-                    double lsAreaUnitaria = 0.0;
-                    lsAreaUnitaria = (Ancho / 1000 * (Alto / 1000));
-                    return lsAreaUnitaria;
+                    return Ancho / 1000 * (Alto / 1000);
                 }
                 else
                     return fAreaUnitaria;
@@ -324,11 +317,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
             {
                 if (Cantidad != 0)
                 {
-                    double lsAreaTotal = 0.0;
                     // Uses the computed AreaUnitaria, so the stored fAreaUnitaria only matters
                     // when Ancho is zero.
-                    lsAreaTotal = Cantidad * AreaUnitaria;
-                    return lsAreaTotal;
+                    return Cantidad * AreaUnitaria;
                 }
                 else
                     return fAreaTotal;
@@ -360,11 +351,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
             {
                 if (Cantidad != 0)
                 {
-                    double lsAreaTotalFACT = 0.0;
                     // Example: 3 units of 0.3 m² give 3 × 0.4 = 1.2 billed m², while AreaTotal
                     // stays at 0.9.
-                    lsAreaTotalFACT = Cantidad * AreaUnitariaFACT;
-                    return lsAreaTotalFACT;
+                    return Cantidad * AreaUnitariaFACT;
                 }
                 else
                     return fAreaTotalFACT;
@@ -399,10 +388,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
         {
             get
             {
-                double lsMedidaCamara = 0.0;
                 // The perimeter is in metres, with a minimum of 2.8. Example: 1000 × 500 gives
                 // 3.0, while 500 × 400 gives 1.8, which is raised to 2.8.
-                lsMedidaCamara = ((Ancho / 1000) * 2) + ((Alto / 1000) * 2);
+                double lsMedidaCamara = ((Ancho / 1000) * 2) + ((Alto / 1000) * 2);
 
                 if (lsMedidaCamara > 2.8) //Si el perimetro es menor a 2.8, DEVOLVER 2.8.
                 {
@@ -423,9 +411,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
                 // returned.
                 if (CamaraFK != null)
                 {
-                    double lsCostoCamara = 0.0;
-                    lsCostoCamara = MedidaCamara * PrecioCamara;
-                    return lsCostoCamara;
+                    return MedidaCamara * PrecioCamara;
                 }
                 else
                     return 0;
@@ -483,12 +469,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
             get {
                 if (VidrioUnoFK != null && VidrioDosFK != null)
                 {
-                    double lsPrecioDVH = 0.0;
                     // Price per billed square metre: the two pane prices plus the spacer cost of
                     // one unit spread over its billed area, so Total charges the spacer once per
                     // unit. Example: 10 + 12 + (3.0 × 2) / 0.5 = 34.
-                    lsPrecioDVH = VidrioUnoFK.Precio + VidrioDosFK.Precio + CostoCamara / AreaUnitariaFACT;
-                    return lsPrecioDVH;
+                    return VidrioUnoFK.Precio + VidrioDosFK.Precio + CostoCamara / AreaUnitariaFACT;
                 }
                 else
                     return fPrecioDVH;
@@ -505,9 +489,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
                 // Total is returned instead.
                 if (Cantidad != 0)
                 {
-                    double lsTotal = 0.0;
-                    lsTotal = PrecioDVH * AreaTotalFACT;
-                    return lsTotal;
+                    return PrecioDVH * AreaTotalFACT;
                 }
                 else
                     return fTotal;
