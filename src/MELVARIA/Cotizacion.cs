@@ -166,8 +166,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                 // formatted as a short date, and the stored fFechaEmisionString is never returned.
                 if(FechaEmision != null)
                 {
-                    string fechaString = fFechaEmision.ToShortDateString();
-                    return fechaString;
+                    return fFechaEmision.ToShortDateString();
                 }
                 return null;
             }
@@ -307,14 +306,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
         [DisplayName("Estado")]
         public Estado EstadoFK
         {
-            get
-            {
-                if (fEstadoFK != null)
-                {
-                    return fEstadoFK;
-                }
-                return fEstadoFK;
-            }
+            get { return fEstadoFK; }
             set { SetPropertyValue("EstadoFK", ref fEstadoFK, value); }
         }
 
@@ -364,11 +356,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
             {
                 if (fHayServicioEntrega == true)
                 {
-                    double servPor = 0d;
                     // The delivery fee is 6% of Neto and applies only when HayServicioEntrega is
                     // set. For example, a Neto of 1000.00 gives 60.00. Because it is recomputed
                     // from Neto, editing the lines changes the fee at once.
-                    servPor = Neto * 0.06;
+                    double servPor = Neto * 0.06;
                     return (double)(System.Math.Truncate((decimal)servPor * 100) / 100);
                 }
                 else
@@ -384,11 +375,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
         {
             get 
             {                
-                double impIva = 0d;
                 // VAT is 21% of the net plus the delivery fee. For example, (1000.00 + 60.00) *
                 // 0.21 gives 222.60. Each part is truncated first and the product is truncated
                 // again, so the result can sit a cent below a single rounding of the raw sums.
-                impIva = (Neto + ServEntrega) * 0.21;
+                double impIva = (Neto + ServEntrega) * 0.21;
                 return (double)(System.Math.Truncate((decimal)impIva * 100) / 100);
             }
             set { SetPropertyValue("ImpIVA", ref fImpIVA, value); }
@@ -399,11 +389,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
         {
             get 
             {
-                double total = 0d;
                 // The total is the sum of three values that are already truncated, then truncated
                 // once more. For example, 1000.00 + 60.00 + 222.60 gives 1282.60. The setter
                 // writes the field, but the getter never reads it back.
-                total = Neto + ServEntrega + ImpIVA;
+                double total = Neto + ServEntrega + ImpIVA;
                 return (double)(System.Math.Truncate((decimal)total * 100) / 100);
             }
             set { SetPropertyValue("TotalCotizacion", ref fTotalCotizacion, value); }
@@ -424,9 +413,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                 List<Contacto> contacts = new List<Contacto>();
                 if (ClienteFK != null)
                 {
-                    foreach (var itemc in ClienteFK.Contactos)
+                    foreach (var contacto in ClienteFK.Contactos)
                     {
-                        contacts.Add(itemc);
+                        contacts.Add(contacto);
                     }
                 }
                 return contacts;
@@ -457,9 +446,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                     // export further down.
                     if (dialog.ShowDialog() == DialogResult.OK)
                     {
-                        PrintingSystemBase printingSystem1 = new PrintingSystemBase();
+                        PrintingSystemBase printingSystem = new PrintingSystemBase();
                         CompositeLinkBase compositeLink = new CompositeLinkBase();
-                        compositeLink.PrintingSystemBase = printingSystem1;
+                        compositeLink.PrintingSystemBase = printingSystem;
                         PrintableComponentLinkBase linkPrint = new PrintableComponentLinkBase();
                         linkPrint.Component = grid;
                         compositeLink.Links.Add(linkPrint);
@@ -477,7 +466,6 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                         {
                             string fechaEmi = Exportacion.cambiarFormatoFechas(cotizacion.FechaEmision);
                             string fechaEst = Exportacion.cambiarFormatoFechas(cotizacion.FechaEstimada);
-                            //// DETALLES
                             foreach (var item in cotizacion.Detalles)
                             {
                                 // Camara and borde carry only the first letter of each
@@ -507,9 +495,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                         }
                     }
                     grid.DataSource = sourceList;
-                    GridView gridView1 = new GridView();
-                    grid.MainView = gridView1;
-                    gridView1.PopulateColumns();
+                    GridView gridView = new GridView();
+                    grid.MainView = gridView;
+                    gridView.PopulateColumns();
                     grid.ForceInitialize();
                     CsvExportOptions csvOptions = new CsvExportOptions();
                     csvOptions.Separator = "\t";
@@ -521,24 +509,24 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                         grid.ExportToCsv(dialog.FileName, csvOptions);
                         MessageBox.Show("Los datos fueron exportados correctamente");
 
-                        List<string> file = new List<string>();
+                        List<string> lines = new List<string>();
                         string line;
-                        System.IO.StreamReader File = new System.IO.StreamReader(dialog.FileName);
-                        while ((line = File.ReadLine()) != null)
+                        System.IO.StreamReader reader = new System.IO.StreamReader(dialog.FileName);
+                        while ((line = reader.ReadLine()) != null)
                         {
-                            file.Add(line);
+                            lines.Add(line);
                         }
                         // The grid writes a header row with generated column names. Any line that
                         // contains "Column" is dropped, so a data row that holds that word is lost
                         // too.
-                        file.RemoveAll(l => l.Contains("Column"));
-                        File.Close();
+                        lines.RemoveAll(l => l.Contains("Column"));
+                        reader.Close();
 
-                        using (System.IO.StreamWriter File1 = new System.IO.StreamWriter(dialog.FileName, false))
+                        using (System.IO.StreamWriter writer = new System.IO.StreamWriter(dialog.FileName, false))
                         {
                             // The lines are joined with "\n" in place of the "\r\n" that ReadLine
                             // removed. WriteLine then adds one final line break.
-                            File1.WriteLine(string.Join("\n", file));
+                            writer.WriteLine(string.Join("\n", lines));
                         }
                     }
                     else
@@ -567,9 +555,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                     {
                         if (dialog.ShowDialog() == DialogResult.OK)
                         {
-                            PrintingSystemBase printingSystem1 = new PrintingSystemBase();
+                            PrintingSystemBase printingSystem = new PrintingSystemBase();
                             CompositeLinkBase compositeLink = new CompositeLinkBase();
-                            compositeLink.PrintingSystemBase = printingSystem1;
+                            compositeLink.PrintingSystemBase = printingSystem;
                             PrintableComponentLinkBase linkPrint = new PrintableComponentLinkBase();
                             linkPrint.Component = grid;
                             compositeLink.Links.Add(linkPrint);
@@ -601,9 +589,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                         }
                         grid.DataSource = sourceList;
 
-                        GridView gridView1 = new GridView();
-                        grid.MainView = gridView1;
-                        gridView1.PopulateColumns();
+                        GridView gridView = new GridView();
+                        grid.MainView = gridView;
+                        gridView.PopulateColumns();
                         grid.ForceInitialize();
 
                         CsvExportOptions csvOptions = new CsvExportOptions();
@@ -617,18 +605,18 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA
                             // Here the stamp is set only after a successful write.
                             Sincronizado = DateTime.Now;
 
-                            List<string> file = new List<string>();
+                            List<string> lines = new List<string>();
                             string line;
-                            System.IO.StreamReader File = new System.IO.StreamReader(dialog.FileName);
-                            while ((line = File.ReadLine()) != null)
+                            System.IO.StreamReader reader = new System.IO.StreamReader(dialog.FileName);
+                            while ((line = reader.ReadLine()) != null)
                             {
-                                file.Add(line);
+                                lines.Add(line);
                             }
-                            file.RemoveAll(l => l.Contains("Column"));
-                            File.Close();
-                            using (System.IO.StreamWriter File1 = new System.IO.StreamWriter(dialog.FileName, false))
+                            lines.RemoveAll(l => l.Contains("Column"));
+                            reader.Close();
+                            using (System.IO.StreamWriter writer = new System.IO.StreamWriter(dialog.FileName, false))
                             {
-                                File1.WriteLine(string.Join("\n", file));
+                                writer.WriteLine(string.Join("\n", lines));
                             }
 
                         }
