@@ -47,17 +47,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.BusinessObjects
         private string fDescripcion;
         public string Descripcion
         {
-            get {
-                // The description is returned as stored, so saving keeps its capitals; the product
-                // lookups lower-case it where they compare.
-                if (fDescripcion != null)
-                {
-                    return fDescripcion;
-                }
-                else {
-                    return null;
-                }
-            }
+            // Returned as stored, so saving keeps its capitals; the product lookups lower-case it
+            // where they compare.
+            get { return fDescripcion; }
             set { SetPropertyValue(nameof(Descripcion), ref fDescripcion, value); }
         }
 
