@@ -106,12 +106,12 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
             {
                 // A fresh copy on every read, so adding to the returned list does not change
                 // VendedorRoles.
-                IList<ISecurityRole> newlist = new List<ISecurityRole>();
+                IList<ISecurityRole> roles = new List<ISecurityRole>();
                 foreach (VendedorRole role in VendedorRoles)
                 {
-                    newlist.Add(role);
+                    roles.Add(role);
                 }
-                return newlist;
+                return roles;
             }
         }
         [Association("Vendedor-VendedorRoles")]
@@ -138,11 +138,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.MELVARIA {
         [Association("CotizacionReferencesVendedor")]
         public XPCollection<Cotizacion> Cotizaciones
         {
-            get
-            {
-                XPCollection<Cotizacion> cots = GetCollection<Cotizacion>("Cotizaciones");
-                return cots;
-            }
+            get { return GetCollection<Cotizacion>("Cotizaciones"); }
         }
     }
 }
