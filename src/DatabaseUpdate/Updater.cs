@@ -19,24 +19,24 @@ namespace Rallelia.MELVARIA.Cotizador.Module.DatabaseUpdate {
             base.UpdateDatabaseAfterUpdateSchema();
 
             // If a role with the Administrators name doesn't exist in the database, create this role
-            Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.VendedorRole vendedorRole = ObjectSpace.FindObject<Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.VendedorRole>(new BinaryOperator("Name", SecurityStrategy.AdministratorRoleName));
+            VendedorRole adminRole = ObjectSpace.FindObject<VendedorRole>(new BinaryOperator("Name", SecurityStrategy.AdministratorRoleName));
 
-            if (vendedorRole == null)
+            if (adminRole == null)
             {
-                vendedorRole = ObjectSpace.CreateObject<Rallelia.MELVARIA.Cotizador.Module.BusinessObjects.VendedorRole>();
-                vendedorRole.Name = SecurityStrategy.AdministratorRoleName;
-                vendedorRole.IsAdministrative = true;
-                vendedorRole.Save();
+                adminRole = ObjectSpace.CreateObject<VendedorRole>();
+                adminRole.Name = SecurityStrategy.AdministratorRoleName;
+                adminRole.IsAdministrative = true;
+                adminRole.Save();
             }
             
             // Granting admin role
             Vendedor userAdmin = ObjectSpace.FindObject<Vendedor>(new BinaryOperator("UserName", "Administrator"));
             if (userAdmin == null) {
-                userAdmin = ObjectSpace.CreateObject<Rallelia.MELVARIA.Cotizador.Module.MELVARIA.Vendedor>();
+                userAdmin = ObjectSpace.CreateObject<Vendedor>();
                 userAdmin.UserName = "Administrator";
                 // Set a password if the standard authentication type is used
-                 userAdmin.SetPassword("");
-                userAdmin.VendedorRoles.Add(vendedorRole);
+                userAdmin.SetPassword("");
+                userAdmin.VendedorRoles.Add(adminRole);
             }
 
             ObjectSpace.CommitChanges(); //This line persists created object(s).
