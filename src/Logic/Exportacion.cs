@@ -15,10 +15,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
         {
             string texto = fecha.ToString();
 
-            char[] caracteres = texto.ToCharArray();
-
-            string resultado = caracteres[0].ToString() + caracteres[1].ToString() + "/" + caracteres[3].ToString() + caracteres[4].ToString() + "/" + caracteres[8].ToString() + caracteres[9].ToString();
-            return resultado;
+            return texto[0].ToString() + texto[1] + "/" + texto[3] + texto[4] + "/" + texto[8] + texto[9];
         }
     }
 }
