@@ -221,8 +221,8 @@ namespace CytaDex.xERP.BusinessObjects.Importacion
         protected bool IsNumeric(string cadena)
         {
             if (cadena == "0") return true;
-            int valor = 0;
-            bool esNumerico = int.TryParse(cadena, out valor);
+            int valor;
+            int.TryParse(cadena, out valor);
             return valor > 0;
         }
         /// <summary>
