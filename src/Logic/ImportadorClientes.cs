@@ -60,12 +60,10 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
             else
                 Especificaciones = this.Especificaciones;
 
-            DataTable dt = new DataTable();
             List<String> Errores = new List<String>();
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                //for
                 for (int i = 0; i < datosDePagina().Rows.Count; i++)
                 {
                     string nombre;
@@ -77,8 +75,6 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
 
                     if ((!String.IsNullOrEmpty(cuittemp) || cuittemp == "99999999999" && cuittemp != "00-00000000-0") && uow.Query<Cliente>().Any(xpo => xpo.CUIT == cuittemp))
                     {
-                        var DsClienteMdc =  uow.Query<Cliente>().FirstOrDefault(xpo => xpo.CUIT == cuittemp);
-
                         //obtener el saldo
                         decimal saldo = DatoCelda<decimal>(i, Campo.Saldo);
 
@@ -99,10 +95,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                         if (!String.IsNullOrEmpty(nombre))
                         {
                             // Existe el cliente?
-                            if (uow.Query<MELVARIA.Cliente>().Any(xpo => xpo.RazonSocial == nombre))
+                            if (uow.Query<Cliente>().Any(xpo => xpo.RazonSocial == nombre))
                             {
                                 //cliente existente
-                                var DsClienteMdc = uow.Query<MELVARIA.Cliente>().FirstOrDefault(xpo => xpo.RazonSocial == nombre);
 
                                 //obtener el saldo
                                 decimal saldo = DatoCelda<decimal>(i, Campo.Saldo);
@@ -124,11 +119,9 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                                 string direccion = ValidarString(DatoCelda<string>(i, Campo.Direccion), 255);
                                 DateTime fechaNacimiento = DatoCelda<DateTime>(i, Campo.FechaNacimiento);
 
-                                string temp = ValidarString(DatoCelda<string>(i, Campo.CUIT), 55);
-
                                 string direccionDeEntrega = ValidarString(DatoCelda<string>(i, Campo.DireccionDeEntrega), 255);
                                 string telefono = ValidarString(DatoCelda<string>(i, Campo.Telefono), 100);
-                                string CUIT = temp;
+                                string CUIT = ValidarString(DatoCelda<string>(i, Campo.CUIT), 55);
                                 string condicionIva = ValidarString(DatoCelda<string>(i, Campo.CondicionIva), 0);
                                 decimal descuento = DatoCelda<decimal>(i, Campo.Descuento);
                                 string email = ValidarString(DatoCelda<string>(i, Campo.Email), 100);
@@ -143,7 +136,7 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                                 string area = ValidarString(DatoCelda<string>(i, Campo.Area), 100);
                                 int dirNumero = DatoCelda<int>(i, Campo.NumeroCalle);
                                 string dirProvincia = ValidarString(DatoCelda<string>(i, Campo.Provincia), 30);
-                                string dirPais = ValidarString(DatoCelda<string>(i, Campo.Contacto), 60);
+                                string contacto = ValidarString(DatoCelda<string>(i, Campo.Contacto), 60);
 
                                 cliente.Email = email;
                                 cliente.RazonSocial = nombre;
@@ -156,15 +149,6 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                                  
                                 cliente.Save();
                                 uow.CommitTransaction();
-
-                                uow.CommitTransaction();
-
-                                //obtener el saldo
-                                decimal saldo = DatoCelda<decimal>(i, Campo.Saldo);
-
-                                if (saldo != 0)
-                                {
-                                }
 
                                 LogearGrabado(i);
 
@@ -187,7 +171,6 @@ namespace Rallelia.MELVARIA.Cotizador.Module.Logic
                         
                     } 
                 }
-                    //fin del for
                 uow.CommitChanges();
             }
         }
